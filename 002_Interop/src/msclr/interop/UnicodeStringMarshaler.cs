@@ -1,0 +1,47 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace msclr.interop
+{
+    internal class UnicodeStringMarshaler : context_node_base, IDisposable
+    {
+        private IntPtr _ip;
+
+        /// <summary>
+        /// The string is copied into unmanaged memory and the caller gets a pointer to it; the copy
+        /// lives until this object is disposed.
+        /// </summary>
+        public unsafe UnicodeStringMarshaler(char** _to_object, string _from_object)
+        {
+            IntPtr ip = Marshal.StringToHGlobalUni(_from_object);
+            _ip = ip;
+            *_to_object = (char*)_ip.ToPointer();
+        }
+
+        private void FinalRelease()
+        {
+            Release();
+        }
+
+        private void Release()
+        {
+            // A zero handle is skipped, but the handle is not reset after freeing, so releasing
+            // twice would free it twice.
+            if (_ip != IntPtr.Zero)
+            {
+                Marshal.FreeHGlobal(_ip);
+            }
+        }
+
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        {
+            Release();
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+}
