@@ -271,6 +271,11 @@ namespace Interop {
             return value ? 1U : 0U;
         }
 
+        internal static System.Windows.Rect NATURAL_RectFromRECT(tagRECT value)
+        {
+            return new System.Windows.Rect(value.left, value.top, value.right - value.left, value.bottom - value.top);
+        }
+
         #endregion
 
         #region Static constructor

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Runtime.InteropServices;
 using System.Windows;
 using nviewLib;
@@ -43,6 +44,16 @@ namespace Interop
         public int m_desktopIdx;                                  /* desktop index (for quick reference) */
         public bool m_bVisibleOnAll;                              /* window is visible on all displays */
         public bool m_bIsTaskbar;
+
+        /// <summary>
+        /// Writes a tab-indented line to debug output.
+        /// </summary>
+        public void dump()
+        {
+            Debug.WriteLine("\thwnd(0x{0}) app({1}) rect({2}) restoreR({3}) flags(0x{4}) desk({5}) voa({6})",
+                hwnd.ToString("x"), m_strAppName, m_Rect.ToString(), m_RestoreRect.ToString(),
+                dwWindowStateFlags.ToString("x"), m_desktopIdx, m_bVisibleOnAll);
+        }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe static bool ripOff(IntPtr hwnd, System.Windows.Point targetPos, ref System.Windows.Rect r)
@@ -196,5 +207,15 @@ namespace Interop
     [System.Reflection.DefaultMemberAttribute("Item")]
     public class WindowDataList : List<WindowData>
     {
+        /// <summary>
+        /// Dumps each window in list order.
+        /// </summary>
+        public void dump()
+        {
+            foreach (WindowData wd in this)
+            {
+                wd.dump();
+            }
+        }
     }
 }

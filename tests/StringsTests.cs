@@ -1,0 +1,54 @@
+using System;
+using System.Globalization;
+using System.Threading;
+using Translated_Resources.Properties;
+using Xunit;
+
+namespace Tests
+{
+    public class StringsTests
+    {
+        // intl caches its ResourceManager in a static field, so this runs in an AppDomain of its own
+        static void ReadUnderFrench()
+        {
+            Thread.CurrentThread.CurrentUICulture = new CultureInfo("fr-FR");
+            AppDomain.CurrentDomain.SetData("text", intl.HK_SwitchDesktopDesc);
+            AppDomain.CurrentDomain.SetData("title", intl.About_nview_title);
+            AppDomain.CurrentDomain.SetData("culture", Thread.CurrentThread.CurrentUICulture.Name);
+        }
+
+        [Fact]
+        public void CultureWithoutItsOwnSetFallsBackToEnglish()
+        {
+            AppDomain domain = AppDomain.CreateDomain("fresh", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.DoCallBack(ReadUnderFrench);
+                Assert.Equal("Switches to the chosen desktop.", domain.GetData("text"));
+                Assert.Equal("About Desktop Manager", domain.GetData("title"));
+                Assert.Equal("en-US", domain.GetData("culture"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        [Fact]
+        public void BaseNameTakesTheCultureExceptEnUs()
+        {
+            CultureInfo saved = Thread.CurrentThread.CurrentUICulture;
+            try
+            {
+                Thread.CurrentThread.CurrentUICulture = new CultureInfo("en-US");
+                Assert.Equal("Names", new MergedResourceManager("Names", typeof(intl).Assembly).BaseName);
+                Thread.CurrentThread.CurrentUICulture = new CultureInfo("de-DE");
+                Assert.Equal("Names.de-DE", new MergedResourceManager("Names", typeof(intl).Assembly).BaseName);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentUICulture = saved;
+            }
+        }
+    }
+}
