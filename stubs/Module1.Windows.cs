@@ -132,7 +132,8 @@ internal static unsafe partial class Module1
     /// <summary>
     /// Only the z-order changes, as the callers pass SWP_NOSIZE | SWP_NOMOVE: -1 (HWND_TOPMOST)
     /// and -2 (HWND_NOTOPMOST) set and clear topmost, 1 (HWND_BOTTOM) goes to the bottom, and a
-    /// window handle puts hWnd directly below that window.
+    /// window handle puts hWnd directly below that window. A topmost window sent to the bottom or
+    /// below a window that is not topmost loses its topmost status.
     /// </summary>
     internal static int SetWindowPos(HWND__* hWnd, HWND__* hWndInsertAfter, int X, int Y, int cx, int cy, uint uFlags)
     {
@@ -147,10 +148,12 @@ internal static unsafe partial class Module1
             w.ExStyle = insertAfter == -1 ? w.ExStyle | WS_EX_TOPMOST : w.ExStyle & ~WS_EX_TOPMOST;
             Host.Windows.Insert(BandTop(insertAfter == -1), w);
         }
-        else if (insertAfter == 1)
-            Host.Windows.Add(w);
         else
-            Host.Windows.Insert(Host.Windows.IndexOf(after) + 1, w);
+        {
+            if (insertAfter == 1 || (after != null && (after.ExStyle & WS_EX_TOPMOST) == 0))
+                w.ExStyle &= ~WS_EX_TOPMOST;
+            Host.Windows.Insert(insertAfter == 1 ? Host.Windows.Count : Host.Windows.IndexOf(after) + 1, w);
+        }
         return 1;
     }
 
