@@ -159,9 +159,9 @@ internal static unsafe partial class Module1
 
     internal static HWND__* GetAncestor(HWND__* hWnd, uint gaFlags)
     {
-        NativeWindow w = Window(hWnd);
-        while (w != null && gaFlags == 3 /* GA_ROOTOWNER */ && Host.Windows.Exists(o => o.Handle == w.Owner && w.Owner != 0))
-            w = Host.Windows.Find(o => o.Handle == w.Owner);
+        NativeWindow w = Window(hWnd), owner;
+        while (gaFlags == 3 /* GA_ROOTOWNER */ && w != null && w.Owner != 0 && (owner = Window((HWND__*)w.Owner)) != null)
+            w = owner;
         return Handle(w);
     }
 
@@ -177,11 +177,12 @@ internal static unsafe partial class Module1
     internal static int SetForegroundWindow(HWND__* hWnd)
     {
         NativeWindow w = Window(hWnd);
-        NativeWindow foreground = Host.Windows.Find(f => f.Handle == Host.Foreground);
+        NativeWindow foreground = Host.Foreground == 0 ? null : Window(GetForegroundWindow());
+        uint thread = GetCurrentThreadId();
         if (w == null)
             return 0;
-        if (foreground != null && foreground.ThreadId != GetCurrentThreadId()
-            && !Host.AttachedThreads.Contains(ThreadPair(foreground.ThreadId, GetCurrentThreadId())))
+        if (foreground != null && foreground.ThreadId != thread
+            && !Host.AttachedThreads.Contains(ThreadPair(foreground.ThreadId, thread)))
             return 0;
         Host.Foreground = w.Handle;
         return 1;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using Interop;
@@ -105,23 +106,31 @@ namespace Tests
         public void ActionTypesAndParamFlagsClassifyTheAction()
         {
             HotkeyAction action = new HotkeyAction();
-            foreach (ActionType type in new[] { ActionType.atSystem, ActionType.atDesktop })
+            Dictionary<ActionType, bool[]> kinds = new Dictionary<ActionType, bool[]>
             {
-                action.actionType = type;
-                Assert.Equal(new[] { true, false, false }, new[] { action.IsDesktopHotkey(), action.IsWindowHotkey(), action.IsMiscellaneousHotkey() });
-            }
-            foreach (ActionType type in new[] { ActionType.atWindow, ActionType.atMonitor, ActionType.atApp })
+                { ActionType.atSystem, new[] { true, false, false } },
+                { ActionType.atDesktop, new[] { true, false, false } },
+                { ActionType.atWindow, new[] { false, true, false } },
+                { ActionType.atMonitor, new[] { false, true, false } },
+                { ActionType.atApp, new[] { false, true, false } },
+                { ActionType.atMiscellaneous, new[] { false, false, true } },
+            };
+            foreach (KeyValuePair<ActionType, bool[]> kind in kinds)
             {
-                action.actionType = type;
-                Assert.Equal(new[] { false, true, false }, new[] { action.IsDesktopHotkey(), action.IsWindowHotkey(), action.IsMiscellaneousHotkey() });
+                action.actionType = kind.Key;
+                Assert.Equal(kind.Value, new[] { action.IsDesktopHotkey(), action.IsWindowHotkey(), action.IsMiscellaneousHotkey() });
             }
-            action.actionType = ActionType.atMiscellaneous;
-            Assert.Equal(new[] { false, false, true }, new[] { action.IsDesktopHotkey(), action.IsWindowHotkey(), action.IsMiscellaneousHotkey() });
 
-            action.dwParamFlags = 0x6;
-            Assert.Equal(new[] { false, true, true, false }, new[] { action.IsParamApp(), action.IsParamDesktop(), action.IsParamMonitor(), action.IsParamProfile() });
-            action.dwParamFlags = 0x9;
-            Assert.Equal(new[] { true, false, false, true }, new[] { action.IsParamApp(), action.IsParamDesktop(), action.IsParamMonitor(), action.IsParamProfile() });
+            Dictionary<uint, bool[]> paramFlags = new Dictionary<uint, bool[]>
+            {
+                { 0x6, new[] { false, true, true, false } },
+                { 0x9, new[] { true, false, false, true } },
+            };
+            foreach (KeyValuePair<uint, bool[]> flags in paramFlags)
+            {
+                action.dwParamFlags = flags.Key;
+                Assert.Equal(flags.Value, new[] { action.IsParamApp(), action.IsParamDesktop(), action.IsParamMonitor(), action.IsParamProfile() });
+            }
         }
     }
 }
