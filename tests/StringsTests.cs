@@ -35,7 +35,7 @@ namespace Tests
         }
 
         [Fact]
-        public void BaseNameTakesTheCultureExceptEnUs()
+        public void BaseNameTakesTheCultureExceptEnUsAndInvariant()
         {
             CultureInfo saved = Thread.CurrentThread.CurrentUICulture;
             try
@@ -44,6 +44,10 @@ namespace Tests
                 Assert.Equal("Names", new MergedResourceManager("Names", typeof(intl).Assembly).BaseName);
                 Thread.CurrentThread.CurrentUICulture = new CultureInfo("de-DE");
                 Assert.Equal("Names.de-DE", new MergedResourceManager("Names", typeof(intl).Assembly).BaseName);
+                Thread.CurrentThread.CurrentUICulture = CultureInfo.InvariantCulture;
+                MergedResourceManager invariant = new MergedResourceManager("Translated_Resources.Properties.intl", typeof(intl).Assembly);
+                Assert.Equal("Translated_Resources.Properties.intl", invariant.BaseName);
+                Assert.Equal("About Desktop Manager", invariant.GetString("About_nview_title"));
             }
             finally
             {

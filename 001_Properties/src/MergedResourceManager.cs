@@ -20,8 +20,9 @@ public class MergedResourceManager : System.Resources.ResourceManager
 	private static string MergeBaseName(string name)
 	{
 		string culture = Thread.CurrentThread.CurrentUICulture.ToString();
-		// Only the exact "en-US" name uses the default files; "en-GB" would look for "name.en-GB".
-		if (culture.Equals("en-US"))
+		// Only the exact "en-US" name and the invariant culture's empty name use the default files;
+		// "en-GB" would look for "name.en-GB".
+		if (culture.Equals("en-US") || culture.Length == 0)
 		{
 			// Default string resources with an invariant file name
 			return name;
