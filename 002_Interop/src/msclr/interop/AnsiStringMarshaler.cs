@@ -13,11 +13,13 @@ namespace msclr.interop
         private unsafe void ReleaseBuffer()
         {
             Module1.te(_ptr);
+            _ptr = null;
         }
 
         private unsafe void FinalizeBuffer()
         {
             Module1.te(_ptr);
+            _ptr = null;
         }
 
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)

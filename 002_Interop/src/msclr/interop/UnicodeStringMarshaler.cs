@@ -25,11 +25,12 @@ namespace msclr.interop
 
         private void Release()
         {
-            // A zero handle is skipped, but the handle is not reset after freeing, so releasing
-            // twice would free it twice.
+            // A zero handle is skipped, and the handle is reset after freeing, so releasing
+            // twice frees it once.
             if (_ip != IntPtr.Zero)
             {
                 Marshal.FreeHGlobal(_ip);
+                _ip = IntPtr.Zero;
             }
         }
 
