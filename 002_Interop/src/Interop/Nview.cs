@@ -9,8 +9,6 @@ namespace Interop {
     ///</summary>
     public class Nview {
         
-        private const nviewLib.DM_SETTINGS PerDesktopGridlinesSetting = (nviewLib.DM_SETTINGS)2;
-        
         public const string nViewFileVersion = "6.14.10.20320\x0";
         
         public static string NVIEW_NV_NVIEW32_API_DLL;
@@ -122,12 +120,7 @@ namespace Interop {
         /// takes the same path in 32-bit and 64-bit processes.
         /// </summary>
         public static unsafe void RegisterNotificationWindow(IntPtr hwnd) {
-            {
-                ulong hwnd_converted;
-                // marshaling of native parameter 'hwnd' 
-                hwnd_converted = ((ulong)hwnd.ToInt64());
-                Module1.NVRegisterNotificationWindow(hwnd_converted);
-            }
+            Module1.NVRegisterNotificationWindow((ulong)hwnd.ToInt64());
         }
         
         /// <summary>
@@ -135,62 +128,35 @@ namespace Interop {
         /// removed with the same IntPtr it was added with.
         /// </summary>
         public static unsafe void UnregisterNotificationWindow(IntPtr hwnd) {
-            {
-                ulong hwnd_converted;
-                // marshaling of native parameter 'hwnd' 
-                hwnd_converted = ((ulong)hwnd.ToInt64());
-                Module1.NVUnregisterNotificationWindow(hwnd_converted);
-            }
+            Module1.NVUnregisterNotificationWindow((ulong)hwnd.ToInt64());
         }
         
         [return: MarshalAs(UnmanagedType.U1)]
         public bool WaitForNViewLoad(int nTimeout) {
-            System.Byte ret;
             // The timeout is cast to uint without checks, so a negative nTimeout becomes a very
             // large unsigned wait rather than an error.
-            ret = Module1.NVWaitForNViewMain(((uint)(nTimeout)));
             // Any nonzero byte from the native call counts as true, not only 1.
-            if ((ret != 0)) {
-                return true;
-            }
-            else {
-                return false;
-            }
+            return Module1.NVWaitForNViewMain((uint)nTimeout) != 0;
         }
         
         [return: MarshalAs(UnmanagedType.U1)]
         public bool WaitForNViewUnload(int nTimeout) {
-            System.Byte ret;
             // Same timeout conversion as WaitForNViewLoad. A nonzero result is reported as true.
-            ret = Module1.NVWaitForNViewMainExit(((uint)(nTimeout)));
-            if ((ret != 0)) {
-                return true;
-            }
-            else {
-                return false;
-            }
+            return Module1.NVWaitForNViewMainExit((uint)nTimeout) != 0;
         }
         
         [return: MarshalAs(UnmanagedType.U1)]
         public static bool GetNviewEnabled() {
-            System.UInt32 ret;
             // The hook being enabled is read here as the manager being enabled, and any nonzero
             // value counts as on.
-            ret = Module1.NVIsHookEnabled();
-            return ((ret != 0) 
-                        == true);
+            return Module1.NVIsHookEnabled() != 0;
         }
         
         public static void SetNviewEnabled([MarshalAs(UnmanagedType.U1)] bool bValue) {
-            System.Boolean vcclr_value;
-            // marshalling of managed parameter 'bValue' 
-            vcclr_value = bValue;
             // Only calls NVEnable or NVDisable when the current hook state differs from the
             // requested one, so asking for the state that already holds does nothing.
-            if ((((Module1.NVIsHookEnabled() != 0) 
-                        == true) 
-                        != (vcclr_value == true))) {
-                if ((vcclr_value == true)) {
+            if ((Module1.NVIsHookEnabled() != 0) != bValue) {
+                if (bValue) {
                     Module1.NVEnable();
                 }
                 else {
@@ -200,21 +166,10 @@ namespace Interop {
         }
         
         /// <summary>
-        /// Writes 1 or 0 to the per-desktop gridlines setting, which is chosen by the private cast
-        /// value in PerDesktopGridlinesSetting.
+        /// Writes 1 or 0 to the engine's per-desktop gridlines setting.
         /// </summary>
         public void SetPerDesktopGridlinesEnabled([MarshalAs(UnmanagedType.U1)] bool bValue) {
-            System.Boolean vcclr_value;
-            // marshalling of managed parameter 'bValue' 
-            vcclr_value = bValue;
-            int mexptemp;
-            if ((vcclr_value == true)) {
-                mexptemp = 1;
-            }
-            else {
-                mexptemp = 0;
-            }
-            Module1.DMSetSetting(PerDesktopGridlinesSetting, ((uint)(mexptemp)));
+            Module1.DMSetSetting(nviewLib.DM_SETTINGS.dmsPerDesktopGridlines, NATURAL_uintFromBool(bValue));
         }
         
         [return: MarshalAs(UnmanagedType.U1)]
@@ -227,11 +182,8 @@ namespace Interop {
         }
         
         public static void showMonGridIDOverlay([MarshalAs(UnmanagedType.U1)] bool showGrids) {
-            System.Boolean vcclr_showGrids;
-            // marshalling of managed parameter 'showGrids' 
-            vcclr_showGrids = showGrids;
             // The native overlay call takes a uint, so the bool is turned into 1 or 0.
-            Module1.NVShowMonGridIDOverlay(NATURAL_uintFromBool(vcclr_showGrids));
+            Module1.NVShowMonGridIDOverlay(NATURAL_uintFromBool(showGrids));
         }
         
         public static void SaveGrids() {
@@ -259,9 +211,7 @@ namespace Interop {
         /// another call can overwrite it.
         /// </summary>
         public static uint getLastError() {
-            System.UInt32 ret;
-            ret = Module1.NVGetLastError();
-            return ret;
+            return Module1.NVGetLastError();
         }
 
         #region C++ Base Types
