@@ -52,27 +52,21 @@ namespace Interop
        public bool IsDesktopHotkey()
        {
           // System and desktop actions count as desktop hotkeys.
-          return ( actionType == nviewLib.ActionType.atSystem
-                   || actionType == nviewLib.ActionType.atDesktop )
-                 ? true
-                 : false;
+          return actionType == nviewLib.ActionType.atSystem
+                 || actionType == nviewLib.ActionType.atDesktop;
        }
        [return:MarshalAs(UnmanagedType.U1)]
        public bool IsWindowHotkey()
        {
           // Window, monitor and app actions count as window hotkeys.
-          return ( actionType == nviewLib.ActionType.atWindow
-                   || actionType == nviewLib.ActionType.atMonitor
-                   || actionType == nviewLib.ActionType.atApp )
-                ? true
-                : false;
+          return actionType == nviewLib.ActionType.atWindow
+                 || actionType == nviewLib.ActionType.atMonitor
+                 || actionType == nviewLib.ActionType.atApp;
        }
        [return:MarshalAs(UnmanagedType.U1)]
        public bool IsMiscellaneousHotkey()
        {
-          return ( actionType == nviewLib.ActionType.atMiscellaneous )
-                ? true
-                : false;
+          return actionType == nviewLib.ActionType.atMiscellaneous;
        }
 
        [return:MarshalAs(UnmanagedType.U1)]
@@ -80,26 +74,22 @@ namespace Interop
        {
           // The parameter flags are bits: bit 0 app, bit 1 desktop, bit 2 monitor, bit 3 profile;
           // an action can carry several, e.g. 0x6 means desktop and monitor.
-          bool rval = ( dwParamFlags & ( 1 << 0 ) ) != 0;
-          return rval;
+          return ( dwParamFlags & ( 1 << 0 ) ) != 0;
        }
        [return:MarshalAs(UnmanagedType.U1)]
        public bool IsParamDesktop()
        {
-          bool rval = ( dwParamFlags & ( 1 << 1 ) ) != 0;
-          return rval;
+          return ( dwParamFlags & ( 1 << 1 ) ) != 0;
        }
        [return:MarshalAs(UnmanagedType.U1)]
        public bool IsParamMonitor()
        {
-          bool rval = ( dwParamFlags & ( 1 << 2 ) ) != 0;
-          return rval;
+          return ( dwParamFlags & ( 1 << 2 ) ) != 0;
        }
        [return:MarshalAs(UnmanagedType.U1)]
        public bool IsParamProfile()
        {
-          bool rval = ( dwParamFlags & ( 1 << 3 ) ) != 0;
-          return rval;
+          return ( dwParamFlags & ( 1 << 3 ) ) != 0;
        }
    }
 
