@@ -233,9 +233,9 @@ internal static unsafe partial class Module1
     }
 
     /// <summary>
-    /// Frees a native buffer.
+    /// The C++ operator delete: frees a native buffer.
     /// </summary>
-    internal static void te(sbyte* ptr)
+    internal static void delete(sbyte* ptr)
     {
         Marshal.FreeHGlobal((IntPtr)ptr);
     }

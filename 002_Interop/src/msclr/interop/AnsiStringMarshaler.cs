@@ -12,13 +12,13 @@ namespace msclr.interop
 
         private unsafe void ReleaseBuffer()
         {
-            Module1.te(_ptr);
+            Module1.delete(_ptr);
             _ptr = null;
         }
 
         private unsafe void FinalizeBuffer()
         {
-            Module1.te(_ptr);
+            Module1.delete(_ptr);
             _ptr = null;
         }
 
