@@ -84,9 +84,8 @@ namespace CppModuleRuntime
             // argument and the section markers are always written.
             string strInnerException = InnerException == null ? string.Empty : InnerException.ToString();
             string strNestedException = NestedException == null ? string.Empty : NestedException.ToString();
-            return string.Format(formatString, GetType(), Message == null ? string.Empty :
-                Message, strInnerException == null ? string.Empty : strInnerException,
-                strNestedException == null ? string.Empty : strNestedException);
+            return string.Format(formatString, GetType(), Message == null ? string.Empty : Message,
+                strInnerException, strNestedException);
         }
         
         [System.Security.SecurityCritical]

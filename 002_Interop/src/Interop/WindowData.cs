@@ -58,10 +58,9 @@ namespace Interop
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe static bool ripOff(IntPtr hwnd, System.Windows.Point targetPos, ref System.Windows.Rect r)
         {
-            long restoreSize = 0;
             // The native restore returns the restored size packed into one 64-bit value, width in
             // the high 32 bits and height in the low 32; zero means nothing was restored.
-            restoreSize = Module1.NVRestore((HWND__*)hwnd.ToPointer()); // Must restore window to get launch size
+            long restoreSize = Module1.NVRestore((HWND__*)hwnd.ToPointer()); // Must restore window to get launch size
             if (restoreSize != 0)
             {
                 r.X = targetPos.X;
