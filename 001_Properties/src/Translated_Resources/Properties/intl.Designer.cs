@@ -37,10 +37,10 @@ namespace Translated_Resources.Properties {
                     catch
                     {
                         // First, try and get the parent culture
-                        System.Globalization.CultureInfo temp2 = System.Threading.Thread.CurrentThread.CurrentUICulture.Parent;
-                        if (temp2.IsNeutralCulture)
+                        System.Globalization.CultureInfo parentCulture = System.Threading.Thread.CurrentThread.CurrentUICulture.Parent;
+                        if (parentCulture.IsNeutralCulture)
                         {
-                            System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo(temp2.Name);
+                            System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo(parentCulture.Name);
                             // Create new resource into using the parent culture            
                             temp = new MergedResourceManager("Translated_Resources.Properties.intl", typeof(intl).Assembly);
                             try {
